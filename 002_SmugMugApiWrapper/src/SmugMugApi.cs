@@ -29,9 +29,10 @@ namespace SmugMugApiWrapper
 
     #region SmugMugAPI_Strings
 
-        private const string _serviceURL = "http://api.smugmug.com/hack/rest/1.2.0/";                   // HTTP address for smugmug api
-        private const string _secureServiceURL = "https://api.smugmug.com/hack/rest/1.2.0/";            // HTTPS address for smugmug api
-        private const string _uploadService = "https://upload.smugmug.com/";                            // Address for smugmug uploads
+        // SMUGMUG_URL, when set, stands for all three addresses below (a stand-in server)
+        private static readonly string _serviceURL = Environment.GetEnvironmentVariable("SMUGMUG_URL") ?? "http://api.smugmug.com/hack/rest/1.2.0/";             // HTTP address for smugmug api
+        private static readonly string _secureServiceURL = Environment.GetEnvironmentVariable("SMUGMUG_URL") ?? "https://api.smugmug.com/hack/rest/1.2.0/";      // HTTPS address for smugmug api
+        private static readonly string _uploadService = Environment.GetEnvironmentVariable("SMUGMUG_URL") ?? "https://upload.smugmug.com/";                      // Address for smugmug uploads
 
         private string _sessionKey = INVALID_KEY;                                                       // The session key returned from smugmug when logged on
         private string _apiKey = "YOUR_API_KEY";                                                        // API key returned from smugmug
