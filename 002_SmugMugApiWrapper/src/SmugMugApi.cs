@@ -201,6 +201,7 @@ namespace SmugMugApiWrapper
                 case "smugmug.images.getEXIF":
                 case "smugmug.albums.delete":
                 case "smugmug.images.changeSettings":
+                case "smugmug.images.delete":
                     isOkay = true;
                     break;
                 default:
@@ -1314,7 +1315,7 @@ namespace SmugMugApiWrapper
                 s.EXIFData = sImageExif;
 
 
-                _smugMugImages.Add(new SmugMugImage(new SmugMugImageInfo(y), true));
+                _smugMugImages.Add(new SmugMugImage(s, true));
 
             }
             if (_smugMugImages.Count <= 0)

@@ -304,6 +304,8 @@ namespace SmugMugApiWrapper
             // Only an ID above 0 marks the reply as describing an image.
             if (_ImageID > 0)
             {
+                _hasEXIFData = true;
+
                 if (xa.GetNamedItem("Key") != null)
                 {
                     _ImageKey = xa.GetNamedItem("Key").InnerText;
