@@ -585,22 +585,25 @@ namespace SmugMugApiWrapper
                 sa = CreateAlbum(_args);
             }
             string captionFromFile = "";
+            // each file's own XMP, when the arguments name no caption or keywords
+            string caption = arguments.Caption;
+            string keywords = arguments.Keywords;
             List<string> keywordsFromFile = new List<string>();
             GetFileMetadata(GetXmpXmlDocFromImage(fileName), out keywordsFromFile, out captionFromFile);
 
-            if (string.IsNullOrEmpty(arguments.Keywords))
+            if (string.IsNullOrEmpty(keywords))
             {
                 foreach (string key in keywordsFromFile)
                 {
                     if (!key.ToUpper().Contains("LOYTTY"))
-                        arguments.Keywords = arguments.Keywords + key + ";";
+                        keywords = keywords + key + ";";
                 }
 
             }
 
-            if (string.IsNullOrEmpty(arguments.Caption))
+            if (string.IsNullOrEmpty(caption))
             {
-                arguments.Caption = captionFromFile;
+                caption = captionFromFile;
             }
 
             httpWebRequest.Headers.Add("X-Smug-AlbumID", Convert.ToString(sa.AlbumID, CultureInfo.CurrentCulture));
@@ -610,11 +613,11 @@ namespace SmugMugApiWrapper
             if (!string.IsNullOrEmpty(arguments.FileName))
                 httpWebRequest.Headers.Add("X-Smug-FileName", arguments.FileName);
 
-            if (!string.IsNullOrEmpty(arguments.Caption))
-                httpWebRequest.Headers.Add("X-Smug-Caption", arguments.Caption);
+            if (!string.IsNullOrEmpty(caption))
+                httpWebRequest.Headers.Add("X-Smug-Caption", caption);
 
-            if (!string.IsNullOrEmpty(arguments.Keywords))
-                httpWebRequest.Headers.Add("X-Smug-Keywords", arguments.Keywords);
+            if (!string.IsNullOrEmpty(keywords))
+                httpWebRequest.Headers.Add("X-Smug-Keywords", keywords);
 
             if (!string.IsNullOrEmpty(arguments.ImageId))
                 httpWebRequest.Headers.Add("X-Smug-ImageID", arguments.ImageId);
