@@ -49,27 +49,34 @@ namespace Tests
         }
 
         [Fact]
-        public void GetAlbumsGivesCategoryAndSubCategory()
+        public void CreateAlbumFilesEachAlbumUnderItsOwnCategoryAndSubCategory()
         {
-            string name = StandIn.NewAlbumName();
             CreateAlbumArguments args = new CreateAlbumArguments();
-            args.Name = name;
+            args.Name = "Party";
             args.Category = "Family";
-            args.SubCategory = "Holidays";
+            args.SubCategory = "Birthdays";
+            _api.CreateAlbum(args);
+            args.Name = "Rome";
+            args.Category = "Travel";
+            args.SubCategory = "Trips";
             _api.CreateAlbum(args);
 
-            SmugMugAlbumInfo album = Album(name);
-            Assert.Equal(1, album.Category.CategoryID);
-            Assert.Equal("Family", album.Category.CategoryName);
-            Assert.Equal(11, album.SubCategory.SubCategoryID);
-            Assert.Equal("Holidays", album.SubCategory.SubCategoryName);
+            SmugMugAlbumInfo party = Album("Party");
+            Assert.Equal(1, party.Category.CategoryID);
+            Assert.Equal("Family", party.Category.CategoryName);
+            Assert.Equal(12, party.SubCategory.SubCategoryID);
+            Assert.Equal("Birthdays", party.SubCategory.SubCategoryName);
+            SmugMugAlbumInfo rome = Album("Rome");
+            Assert.Equal("Travel", rome.Category.CategoryName);
+            Assert.Equal(31, rome.SubCategory.SubCategoryID);
+            Assert.Equal("Trips", rome.SubCategory.SubCategoryName);
         }
 
         [Fact]
         public void GetCategoriesListsTheAccountsCategories()
         {
             Dictionary<int, string> categories = _api.GetCategories();
-            Assert.Equal(2, categories.Count);
+            Assert.Equal(3, categories.Count);
             Assert.Equal("Family", categories[1]);
             Assert.Equal("Other", categories[2]);
         }

@@ -48,7 +48,7 @@ namespace SmugMugApiWrapper
 
         private List<SmugMugAlbumInfo> _albums;                                                         // Cache of albums
         private Dictionary<int, string> _categories;                                              // Cache of categories
-        private Dictionary<int, string> _subCategories;                                           // Cache of subcategories
+        private Dictionary<int, string> _subCategories;                                           // Subcategories of the last category looked up
     #endregion
 
     #region SmugMugAPI_Public_Constructors
@@ -383,10 +383,7 @@ namespace SmugMugApiWrapper
         /// <returns>int subcategory ID</returns>
         private int GetSubCategoryIDByName(int category, string subCategoryName)
         {
-            if (this._subCategories == null)
-            {
-                this._subCategories = this.GetSubCategories(category);
-            }
+            this._subCategories = this.GetSubCategories(category);
 
             if (this._subCategories.ContainsValue(subCategoryName))
             {
