@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Xml;
 using SmugMugApiWrapper;
@@ -49,6 +50,17 @@ namespace Tests
         }
 
         [Fact]
+        public void LogoutAtFinalizationDoesNotThrowWhenTheServerRefusesIt()
+        {
+            // a session the server no longer knows: its logout fails
+            SmugMugApi expired = StandIn.Login();
+            GC.SuppressFinalize(expired);
+            typeof(SmugMugApi).GetField("_sessionKey", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(expired, "expired");
+
+            typeof(SmugMugApi).GetMethod("Finalize", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(expired, null);
+        }
+
+        [Fact]
         public void CreateAlbumFilesEachAlbumUnderItsOwnCategoryAndSubCategory()
         {
             CreateAlbumArguments args = new CreateAlbumArguments();
@@ -94,7 +106,7 @@ namespace Tests
         [Fact]
         public void CreateAlbumMakesAPrivateAlbumWithADescription()
         {
-            string name = StandIn.NewAlbumName();
+            string name = "Café " + StandIn.NewAlbumName();
             CreateAlbumArguments args = new CreateAlbumArguments();
             args.Name = name;
             args.Category = "Other";
@@ -337,6 +349,8 @@ namespace Tests
             stream.Position = 0;
             SmugMugApiException copy = (SmugMugApiException)new BinaryFormatter().Deserialize(stream);
             Assert.Equal(ex.ToString(), copy.ToString());
+
+            Assert.Equal("no album", new SmugMugApiException("no album").Message);
         }
     }
 }

@@ -76,7 +76,15 @@ namespace SmugMugApiWrapper
         ~SmugMugApi()
         {
             Trace.WriteLine("In ~SmugMugAPI");
-            logout();
+            //Dont throw from the finalizer, it would end the process, but log a failed logoff
+            try
+            {
+                logout();
+            }
+            catch (Exception ex)
+            {
+                Trace.WriteLine("Exception logging off in ~SmugMugAPI. " + ex.ToString());
+            }
         }
 
         #endregion
@@ -423,8 +431,9 @@ namespace SmugMugApiWrapper
             begin = fileData.IndexOf(sbegin, 0);
             if (begin > -1)
             {
-                end = fileData.IndexOf(send, 0);
-                rawXmpXmlData = fileData.Substring(begin, ((end - begin) + send.Length));
+                end = fileData.IndexOf(send, begin);
+                if (end > -1)
+                    rawXmpXmlData = fileData.Substring(begin, ((end - begin) + send.Length));
             }
             return rawXmpXmlData;
         }
@@ -475,7 +484,8 @@ namespace SmugMugApiWrapper
                 if (xNode == null)
                 {
                     xNode = oXMPDoc.SelectSingleNode("/rdf:RDF/rdf:Description", nsmgr);
-                    xNode = xNode.Attributes["xap:Rating"];
+                    if (xNode != null)
+                        xNode = xNode.Attributes["xap:Rating"];
                 }
 
                 xNode = oXMPDoc.SelectSingleNode("/rdf:RDF/rdf:Description/dc:subject/rdf:Bag", nsmgr);
@@ -712,6 +722,8 @@ namespace SmugMugApiWrapper
         {
 
             byte[] b = new byte[8192];
+            char[] c = new char[8192];
+            Decoder utf8 = Encoding.UTF8.GetDecoder();      // keeps a character split between two reads
             StringBuilder sb = new StringBuilder();
 
             try
@@ -728,7 +740,7 @@ namespace SmugMugApiWrapper
                             count = resStream.Read(b, 0, b.Length);
                             if (count != 0)
                             {
-                                tempString = Encoding.ASCII.GetString(b, 0, count);
+                                tempString = new string(c, 0, utf8.GetChars(b, 0, count, c, 0));
                                 sb.Append(tempString);
                             }
                         }
@@ -1205,6 +1217,8 @@ namespace SmugMugApiWrapper
             if (!IsValidSession())
                 throw new System.InvalidOperationException("Invalid Session. You must logon first.");
 
+            if (smAlbum == null || smAlbum.AlbumID < 0)
+                throw new ArgumentException(string.Format("{0} is not a valid Album.", albumName));
 
             //build out parameters for the request
             Dictionary<string, string> parameters = new Dictionary<string, string>();
@@ -1457,6 +1471,8 @@ namespace SmugMugApiWrapper
             if (arguments.AlbumName != string.Empty)
             {
                 SmugMugAlbumInfo smAlbum = this.GetAlbumInfoByName(arguments.AlbumName);
+                if (smAlbum == null)
+                    throw new ArgumentException(string.Format("{0} is not a valid Album.", arguments.AlbumName));
                 parameters.Add("AlbumID", smAlbum.AlbumID.ToString());
             }
 

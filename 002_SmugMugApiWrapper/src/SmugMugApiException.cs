@@ -50,8 +50,8 @@ namespace SmugMugApiWrapper
             parseXML();
         }
 
-        public SmugMugApiException(string message) : base(message) { }
-        public SmugMugApiException(string message, Exception innerException) : base(message, innerException) { }
+        public SmugMugApiException(string message) : base(message) { _errorMessage = message; }
+        public SmugMugApiException(string message, Exception innerException) : base(message, innerException) { _errorMessage = message; }
 
         // A constructor is needed for serialization when an
         // exception propagates from a remoting server to the client. 
@@ -97,8 +97,7 @@ namespace SmugMugApiWrapper
         }
 
         /// <summary>
-        /// Returns the service message, not the base message, so the string-only constructors yield
-        /// an empty Message.
+        /// Returns the service message, or the message given to a string constructor.
         /// </summary>
         public override string Message
         {

@@ -50,9 +50,12 @@ namespace SmugMugApiWrapper
                 {
                     using (Stream stream = webResponse.GetResponseStream())
                     {
-                        // Image.FromStream is called while the response stream is still open,
-                        // inside both using blocks.
-                        _image = Image.FromStream(stream);
+                        // The image reads its stream for as long as it lives, so it is given a
+                        // copy that stays open, not the response stream.
+                        MemoryStream copy = new MemoryStream();
+                        stream.CopyTo(copy);
+                        copy.Position = 0;
+                        _image = Image.FromStream(copy);
                     }
                 }
             }
