@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using System.Text;
 using System.Threading;
 using FillMyMug;
@@ -33,16 +34,18 @@ namespace Tests
             GC.WaitForPendingFinalizers();
         }
 
+        /// <summary>
+        /// what OK does; the process may end before the instance is finalized
+        /// </summary>
         private static void Store(bool save, string name, string password, string album)
         {
-            Finalized(delegate
-            {
-                ConfigurationInformation config = new ConfigurationInformation();
-                config.saveUserLoginInfo = save;
-                config.userName = name;
-                config.userPassword = password;
-                config.defaultAlbum = album;
-            });
+            ConfigurationInformation config = new ConfigurationInformation();
+            GC.SuppressFinalize(config);
+            config.saveUserLoginInfo = save;
+            config.userName = name;
+            config.userPassword = password;
+            config.defaultAlbum = album;
+            config.storeData();
         }
 
         /// <summary>
@@ -79,7 +82,17 @@ namespace Tests
 
             Store(false, "other@example.com", "", "Birthdays");
 
-            Assert.Equal("me@example.com|secret|Birthdays|False", Read());
+            Assert.Equal("||Birthdays|False", Read());
+        }
+
+        [Fact]
+        public void FinalizingDoesNotThrowWhenTheKeyIsGone()
+        {
+            ConfigurationInformation config = new ConfigurationInformation();
+            GC.SuppressFinalize(config);
+            Registry.CurrentUser.DeleteSubKeyTree(Key);
+
+            typeof(ConfigurationInformation).GetMethod("Finalize", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(config, null);
         }
     }
 }

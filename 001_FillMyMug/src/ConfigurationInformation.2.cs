@@ -50,12 +50,18 @@ namespace FillMyMug
         }
 
         /// <summary>
-        /// Settings reach the registry only from this finalizer. Edits made in the configuration
-        /// window are therefore written when the object is finalized, not when OK is pressed.
+        /// OK has written the settings already with storeData; this writes them once more. A throw
+        /// here would end the process.
         /// </summary>
         ~ConfigurationInformation()
         {
-            storeData();
+            try
+            {
+                storeData();
+            }
+            catch
+            {
+            }
         }
 
         private void retrieveData()
@@ -106,7 +112,7 @@ namespace FillMyMug
             }
         }
         
-        private void storeData()
+        public void storeData()
         {
             try
             {
@@ -116,13 +122,10 @@ namespace FillMyMug
                     {
                         throw new NullReferenceException();
                     }
-                    // When saving is off, the encrypted name and password already in the registry
-                    // are left as they are.
-                    if (_saveUserLoginInfo)
-                    {
-                        config.SetValue("userName", ProtectedData.Protect(new UnicodeEncoding().GetBytes(_userName), saltString, DataProtectionScope.CurrentUser));
-                        config.SetValue("userPassword", ProtectedData.Protect(new UnicodeEncoding().GetBytes(_userPassword), saltString, DataProtectionScope.CurrentUser));
-                    }
+                    // When saving is off, empty ones replace the encrypted name and password
+                    // already in the registry.
+                    config.SetValue("userName", ProtectedData.Protect(new UnicodeEncoding().GetBytes(_saveUserLoginInfo ? _userName : ""), saltString, DataProtectionScope.CurrentUser));
+                    config.SetValue("userPassword", ProtectedData.Protect(new UnicodeEncoding().GetBytes(_saveUserLoginInfo ? _userPassword : ""), saltString, DataProtectionScope.CurrentUser));
                     config.SetValue("userDefaultAlbum", _userDefaultAlbum);
                     //need a value to determine if we should try loading with the user name or not
                     config.SetValue("saveUserInfo", _saveUserLoginInfo);

@@ -7,7 +7,8 @@ namespace FillMyMug
 {
     /// <summary>
     /// Holds the per-user upload settings. They are loaded from the current user's registry key on
-    /// construction and written back only when the object is finalized.
+    /// construction and written back by storeData, which OK calls, and again when the object is
+    /// finalized.
     /// </summary>
     public class ConfigurationInformation
     {
@@ -27,12 +28,18 @@ namespace FillMyMug
         }
 
         /// <summary>
-        /// Property changes reach the registry only when this finalizer runs. Until then the key
-        /// keeps the values read at construction.
+        /// Stores the values once more. OK has stored them already, and a throw here would end the
+        /// process.
         /// </summary>
         ~ConfigurationInformation()
         {
-            storeData();
+            try
+            {
+                storeData();
+            }
+            catch
+            {
+            }
         }
 
         public bool saveUserLoginInfo
@@ -129,7 +136,7 @@ namespace FillMyMug
             }
         }
 
-        private void storeData()
+        public void storeData()
         {
             try
             {
@@ -139,17 +146,14 @@ namespace FillMyMug
                     if (subKey == null)
                         throw new NullReferenceException();
 
-                    // Credentials are written only while saving is on. Otherwise the blobs already
-                    // stored stay as they are.
-                    if (_saveUserLoginInfo) // Save Login just incase it was turned off, need to save encrypted.
-                    {
-                        subKey.SetValue("userName", ProtectedData.Protect((new UnicodeEncoding()).GetBytes(_userName),
-                            saltString,
-                            DataProtectionScope.CurrentUser));
-                        subKey.SetValue("userPassword", ProtectedData.Protect((new UnicodeEncoding()).GetBytes(_userPassword),
-                           saltString,
-                           DataProtectionScope.CurrentUser));
-                    }
+                    // Credentials are written only while saving is on. Otherwise empty ones replace
+                    // the blobs stored before, so a later start doesn't load them.
+                    subKey.SetValue("userName", ProtectedData.Protect((new UnicodeEncoding()).GetBytes(_saveUserLoginInfo ? _userName : ""),
+                        saltString,
+                        DataProtectionScope.CurrentUser));
+                    subKey.SetValue("userPassword", ProtectedData.Protect((new UnicodeEncoding()).GetBytes(_saveUserLoginInfo ? _userPassword : ""),
+                       saltString,
+                       DataProtectionScope.CurrentUser));
 
 
                     // The album and the flag are written every time, whatever the flag says.

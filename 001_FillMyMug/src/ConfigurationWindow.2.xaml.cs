@@ -83,6 +83,7 @@ namespace FillMyMug
 
             //bool value
             _config.saveUserLoginInfo = savePasswordCheckbox.IsChecked.Value;
+            _config.storeData();
 
             Close();
         }

@@ -30,12 +30,19 @@ namespace FillMyMug
             // non-empty.
             if(!String.IsNullOrEmpty(_config.userName) && !String.IsNullOrEmpty(_config.userPassword))
             {
-                SmugMugApi api = new SmugMugApi(_config.userName, config.userPassword);
+                try
+                {
+                    SmugMugApi api = new SmugMugApi(_config.userName, config.userPassword);
                 
-                albumListBox.ItemsSource = api.GetAlbums().Values;
-                if(!String.IsNullOrEmpty(_config.defaultAlbum))
-                    albumListBox.SelectedItem = _config.defaultAlbum;
-                savePasswordCheckbox.IsChecked = _config.saveUserLoginInfo;
+                    albumListBox.ItemsSource = api.GetAlbums().Values;
+                    if(!String.IsNullOrEmpty(_config.defaultAlbum))
+                        albumListBox.SelectedItem = _config.defaultAlbum;
+                    savePasswordCheckbox.IsChecked = _config.saveUserLoginInfo;
+                }//try
+                catch
+                {
+                    MessageBox.Show("unable to connect to smugmug, check your username and password and try again", "Try Again", MessageBoxButton.OK, MessageBoxImage.Hand);
+                }//catch
             }
             
         }
@@ -54,9 +61,12 @@ namespace FillMyMug
             else
                 _config.userPassword = "";
 
-            // SelectedItem is null when no album is selected, and that null is stored.
-            _config.defaultAlbum = (string)albumListBox.SelectedItem;
+            // Without an album selected from the loaded albums (none loaded, or an error text in
+            // their place) the previous default stays.
+            if (albumListBox.ItemsSource != null && albumListBox.SelectedItem != null)
+                _config.defaultAlbum = (string)albumListBox.SelectedItem;
             _config.saveUserLoginInfo = (bool)savePasswordCheckbox.IsChecked;
+            _config.storeData();
             
             Close();
         }

@@ -68,8 +68,9 @@ namespace FillMyMug
                     args.AlbumName = _configurationInfo.defaultAlbum;
                     api.PostPicturesToSmugMug(fileList, args);
                 }//try
-                catch (Exception)
+                catch (Exception exception)
                 {
+                    MessageBox.Show(exception.ToString(), "Error!", MessageBoxButton.OK, MessageBoxImage.Hand);
                 }//catch
                 Cursor = mouse;
              }
