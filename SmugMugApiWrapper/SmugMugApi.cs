@@ -183,8 +183,7 @@ namespace SmugMugApiWrapper
         /// <returns>True/False</returns>
         private bool IsValidCategory(string categoryName)
         {
-            int i = this.GetCategoryIDByName(categoryName);
-            return i > -1;
+            return this.GetCategoryIDByName(categoryName) > CATEGORY_DOES_NOT_EXIST;
         }
 
         /// <summary>
@@ -465,8 +464,6 @@ namespace SmugMugApiWrapper
 
             try
             {
-                oXMPDoc.LoadXml(xmpXmlDoc);
-
                 //setup namespace for xpath queries
                 XmlNamespaceManager nsmgr = new XmlNamespaceManager(oXMPDoc.NameTable);
                 nsmgr.AddNamespace("rdf", "http://www.w3.org/1999/02/22-rdf-syntax-ns#");
@@ -584,12 +581,12 @@ namespace SmugMugApiWrapper
             httpWebRequest.Headers.Add("X-Smug-ResponseType", arguments.ResponseType);
             SmugMugAlbumInfo sa = GetAlbumInfoByName(arguments.AlbumName);
 
-            CreateAlbumArguments _args;
+            CreateAlbumArguments albumArguments;
             if (sa == null || sa.AlbumID == ALBUM_DOES_NOT_EXIST)
             {
-                _args = new CreateAlbumArguments();
-                _args.Name = arguments.AlbumName;
-                sa = CreateAlbum(_args);
+                albumArguments = new CreateAlbumArguments();
+                albumArguments.Name = arguments.AlbumName;
+                sa = CreateAlbum(albumArguments);
             }
             string captionFromFile = "";
             // each file's own XMP, when the arguments name no caption or keywords
@@ -614,7 +611,7 @@ namespace SmugMugApiWrapper
             }
 
             httpWebRequest.Headers.Add("X-Smug-AlbumID", Convert.ToString(sa.AlbumID, CultureInfo.CurrentCulture));
-            httpWebRequest.Headers.Add("X-Smug-AlbumKey", Convert.ToString(sa.AlbumKey, CultureInfo.CurrentCulture));
+            httpWebRequest.Headers.Add("X-Smug-AlbumKey", sa.AlbumKey);
 
             //optional parameters
             if (!string.IsNullOrEmpty(arguments.FileName))
@@ -656,7 +653,7 @@ namespace SmugMugApiWrapper
                 finally
                 {
                     if (tr != null)
-                        ((IDisposable)tr).Dispose();
+                        tr.Dispose();
                 }
 
                 return GetResponse(httpWebRequest);
@@ -732,7 +729,6 @@ namespace SmugMugApiWrapper
                 {
                     using (Stream resStream = httpWebResponse.GetResponseStream())
                     {
-                        string tempString = null;
                         int count = 0;
 
                         do
@@ -740,8 +736,7 @@ namespace SmugMugApiWrapper
                             count = resStream.Read(b, 0, b.Length);
                             if (count != 0)
                             {
-                                tempString = new string(c, 0, utf8.GetChars(b, 0, count, c, 0));
-                                sb.Append(tempString);
+                                sb.Append(c, 0, utf8.GetChars(b, 0, count, c, 0));
                             }
                         }
                         while (count > 0);
@@ -1059,11 +1054,8 @@ namespace SmugMugApiWrapper
             if (IsRESTError(response, out x))
                 throw new SmugMugApiException(x);
 
-            XmlDocument _smDoc = new XmlDocument();
-            _smDoc.LoadXml(response);
-
-            int id = Convert.ToInt32(_smDoc.SelectSingleNode("/rsp/Album").Attributes.GetNamedItem("id").InnerText);
-            string key = _smDoc.SelectSingleNode("/rsp/Album").Attributes.GetNamedItem("Key").InnerText;
+            int id = Convert.ToInt32(x.SelectSingleNode("/rsp/Album").Attributes.GetNamedItem("id").InnerText);
+            string key = x.SelectSingleNode("/rsp/Album").Attributes.GetNamedItem("Key").InnerText;
 
 
             a = new SmugMugAlbumInfo(id, key, albumArguments.Name);
@@ -1197,7 +1189,6 @@ namespace SmugMugApiWrapper
         public void DownloadImages(DownloadImagesArguments arguments)
         {
             XmlDocument x = new XmlDocument();
-            List<Int32> imageIDs = new List<Int32>();
             string albumName = arguments.AlbumName;
             string downloadLocation = arguments.DownloadLocation;
 
@@ -1223,7 +1214,7 @@ namespace SmugMugApiWrapper
             //build out parameters for the request
             Dictionary<string, string> parameters = new Dictionary<string, string>();
             parameters.Add("AlbumID", Convert.ToString(smAlbum.AlbumID));
-            parameters.Add("AlbumKey", Convert.ToString(smAlbum.AlbumKey));
+            parameters.Add("AlbumKey", smAlbum.AlbumKey);
 
 
             //make the request
@@ -1266,7 +1257,6 @@ namespace SmugMugApiWrapper
         public SmugMugImages GetImages(GetImagesArguments arguments)
         {
             XmlDocument x = new XmlDocument();
-            List<Int32> imageIDs = new List<Int32>();
             string albumName = arguments.AlbumName;
 
             //check for a valid album name
@@ -1288,7 +1278,7 @@ namespace SmugMugApiWrapper
             //build out parameters for the request
             Dictionary<string, string> parameters = new Dictionary<string, string>();
             parameters.Add("AlbumID", Convert.ToString(smAlbum.AlbumID));
-            parameters.Add("AlbumKey", Convert.ToString(smAlbum.AlbumKey));
+            parameters.Add("AlbumKey", smAlbum.AlbumKey);
 
 
             //make the request
@@ -1302,7 +1292,7 @@ namespace SmugMugApiWrapper
 
             //loop through the images to get their respective albumIDs so we can make
             //  another call to get the image info for each image
-            List<SmugMugImage> _smugMugImages = new List<SmugMugImage>();
+            List<SmugMugImage> smugMugImages = new List<SmugMugImage>();
             for (int i = 0; i <= xlImages.Count - 1; i++)
             {
                 Int32 id = Convert.ToInt32(xlImages[i].Attributes.GetNamedItem("id").InnerText, CultureInfo.CurrentCulture);
@@ -1312,8 +1302,8 @@ namespace SmugMugApiWrapper
                 //  we'll use this to get the image metadata that we need
                 Dictionary<string, string> imageInfoParameters = new Dictionary<string, string>();
                 imageInfoParameters.Add("ImageID", id.ToString(CultureInfo.CurrentCulture));
-                imageInfoParameters.Add("ImageKey", imageKey.ToString(CultureInfo.CurrentCulture));
-                imageInfoParameters.Add("SessionID", this._sessionKey.ToString(CultureInfo.CurrentCulture));
+                imageInfoParameters.Add("ImageKey", imageKey);
+                imageInfoParameters.Add("SessionID", this._sessionKey);
 
                 //make the call to get the image info
                 string imageInfoResponse = SmugMugRequest(true, false, "smugmug.images.getInfo", imageInfoParameters);
@@ -1329,13 +1319,12 @@ namespace SmugMugApiWrapper
                 s.EXIFData = sImageExif;
 
 
-                _smugMugImages.Add(new SmugMugImage(s, true));
+                smugMugImages.Add(new SmugMugImage(s, true));
 
             }
-            if (_smugMugImages.Count <= 0)
+            if (smugMugImages.Count <= 0)
                 return null;
-            SmugMugImages sii = new SmugMugImages(_smugMugImages);
-            return sii;
+            return new SmugMugImages(smugMugImages);
         }
 
         /// <summary>
@@ -1382,7 +1371,6 @@ namespace SmugMugApiWrapper
         public SmugMugImagesInfo GetImagesInfo(GetImagesInfoArguments arguments)
         {
             XmlDocument x = new XmlDocument();
-            List<Int32> imageIDs = new List<Int32>();
 
             string albumName = arguments.AlbumName;
 
@@ -1419,7 +1407,7 @@ namespace SmugMugApiWrapper
 
             //loop through the images to get their respective albumIDs so we can make
             //  another call to get the image info for each image
-            List<SmugMugImageInfo> smII = new List<SmugMugImageInfo>();
+            List<SmugMugImageInfo> imageInfoList = new List<SmugMugImageInfo>();
             for (int i = 0; i <= xlImages.Count - 1; i++)
             {
                 Int32 id = Convert.ToInt32(xlImages[i].Attributes.GetNamedItem("id").InnerText, CultureInfo.CurrentCulture);
@@ -1430,7 +1418,7 @@ namespace SmugMugApiWrapper
                 Dictionary<string, string> imageInfoParameters = new Dictionary<string, string>();
                 imageInfoParameters.Add("ImageID", id.ToString(CultureInfo.CurrentCulture));
                 imageInfoParameters.Add("ImageKey", imageKey);
-                imageInfoParameters.Add("SessionID", this._sessionKey.ToString(CultureInfo.CurrentCulture));
+                imageInfoParameters.Add("SessionID", this._sessionKey);
 
                 //make the call to get the image info
                 string imageInfoResponse = SmugMugRequest(true, false, "smugmug.images.getInfo", imageInfoParameters);
@@ -1443,10 +1431,10 @@ namespace SmugMugApiWrapper
                 SmugMugImageInfo smIi = new SmugMugImageInfo(y);
                 SmugMugImageEXIFData smEXIF = this.GetEXIFData(new GetEXIFArguments(smIi.ImageID, smIi.ImageKey));
                 smIi.EXIFData = smEXIF;
-                smII.Add(smIi);
+                imageInfoList.Add(smIi);
             }
 
-            return new SmugMugImagesInfo(smII);
+            return new SmugMugImagesInfo(imageInfoList);
         }
 
 
