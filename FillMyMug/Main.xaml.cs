@@ -38,10 +38,9 @@ namespace FillMyMug
             {
                 Cursor = Cursors.Wait;
 
-                ConfigurationInformation config = _configurationInfo;
                 // The dropped files are not uploaded on this path. After the window closes, the
                 // user must drop them again.
-                if (string.IsNullOrEmpty(config.userName) || string.IsNullOrEmpty(config.userPassword))
+                if (string.IsNullOrEmpty(_configurationInfo.userName) || string.IsNullOrEmpty(_configurationInfo.userPassword))
                 {
                     MessageBox.Show("You must enter configuration inforamtion", "Invalid config", MessageBoxButton.OK);
                     ConfigurationWindow wnd = new ConfigurationWindow(this._configurationInfo);
